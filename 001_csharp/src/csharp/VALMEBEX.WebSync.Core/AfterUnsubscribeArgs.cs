@@ -1,0 +1,9 @@
+namespace VALMEBEX.WebSync.Core
+{
+    /// <summary>
+    /// Client arguments for unsubscribe events after client actions.
+    /// </summary>
+    public class AfterUnsubscribeArgs : GenericClientAfterEventArgs<UnsubscribeArgs>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace VALMEBEX.WebSync.Core
+{
+    /// <summary>
+    /// Base methods for ClientComplete output objects.
+    /// </summary>
+    public abstract class ClientCompleteArgs : ClientOutputArgs
+    {
+    }
+}
