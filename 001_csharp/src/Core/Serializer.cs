@@ -247,7 +247,7 @@ namespace VALMEBEX.WebSync.Core
         /// <returns>The deserialized subscribed channels.</returns>
         public static SubscribedChannels DeserializeSubscribedChannels(string subscribedChannelsJson)
         {
-            List<string> channelsList = BaseSerializer.DeserializeObjectArrayJson<string>(subscribedChannelsJson, AssignToSubscribedChannels);
+            string[] channelsList = BaseSerializer.DeserializeStringArray(subscribedChannelsJson);
             return channelsList != null ? new SubscribedChannels(channelsList) : null;
         }
 

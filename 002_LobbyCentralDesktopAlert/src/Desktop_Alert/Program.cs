@@ -24,6 +24,12 @@ namespace LobbyCentral.Online.Desktop_Alert
         public static string ChatChannel = "/PublicChat";
         public static string PrivateChat = "/PrivateChat";
 
+        //special QueueID values of a message on the company channel
+        public enum SPECIAL_MSG_ACTION_TYPE
+        {
+            Queue_Monitor_Appointment = -1
+        }
+
         /// <summary>
         /// The main entry point for the application.
         /// </summary>
@@ -39,8 +45,8 @@ namespace LobbyCentral.Online.Desktop_Alert
                 string errorValue = "";
                 string errorMessage = "";
                 
-                WebServer = "https://mobile.service.example";
-                WebSyncServer = "https://websync.service.example";
+                WebServer = Properties.Settings.Default.WebServer;
+                WebSyncServer = Properties.Settings.Default.WebSyncServer;
 
                 if (!Properties.Settings.Default.username.Equals(""))
                 {

@@ -354,9 +354,9 @@ namespace LobbyCentral.Online.Desktop_Alert
         {
             terminateProgram = true;
 
-            if (queueLocations != null)
+            if (queueList != null)
             {
-                foreach (object m in queueLocations)
+                foreach (object m in queueList)
                 {
                     string locationID = (String)m;
 

@@ -130,5 +130,23 @@ namespace LobbyCentral.Online.Desktop_Alert.Properties {
                 this["showUserOnly"] = value;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://mobile.service.example")]
+        public string WebServer {
+            get {
+                return ((string)(this["WebServer"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://websync.service.example")]
+        public string WebSyncServer {
+            get {
+                return ((string)(this["WebSyncServer"]));
+            }
+        }
     }
 }
