@@ -57,6 +57,11 @@ namespace LobbyCentral.StandIn
                 {
                     reply = Lobby.Handle(context.Request.QueryString);
                 }
+                else if (path.EndsWith("/request.ashx", StringComparison.OrdinalIgnoreCase) && context.Request.QueryString["message"] != null)
+                {
+                    // messages in the query, as the proxy forwards a GET
+                    reply = WebSync.Handle(context.Request.QueryString["message"]);
+                }
                 else if (path.EndsWith("/request.ashx", StringComparison.OrdinalIgnoreCase) && context.Request.HttpMethod == "POST")
                 {
                     using (StreamReader reader = new StreamReader(context.Request.InputStream))
