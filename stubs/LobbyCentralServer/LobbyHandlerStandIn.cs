@@ -60,6 +60,10 @@ namespace LobbyCentral.StandIn
                     case "locations":
                         return Rows(data.Locations.Cast<object>());
                     case "login_notifier":
+                        if (string.IsNullOrEmpty(query["username"]))
+                        {
+                            return Error("400", "Username is required.");
+                        }
                         LobbyUser user = data.Users.FirstOrDefault(u => u.Username == query["username"] && Crypto.EncryptPassword(u.Password) == query["password"]);
                         if (user == null)
                         {
