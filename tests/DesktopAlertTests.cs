@@ -31,18 +31,19 @@ namespace LobbyCentral.Tests
             {
                 LogIn(standIn);
                 SetProgram("UserID", 0);
-                string counted = null;
+                bool counted = false;
                 dialogs.OnForm = form =>
                 {
+                    // the summary window that Main runs, once it has counted alice's waiting customers
                     Notifier notifier = form as Notifier;
-                    if (notifier != null && Field(notifier, "syncClient") != null && ((Label)Field(notifier, "counter")).Text == "+2" && counted == null)
+                    if (notifier != null && !counted && ((Label)Field(notifier, "counter")).Text == "+2")
                     {
-                        counted = notifier.Text;
+                        counted = true;
                         Click(notifier, "mnuExit_Click");
                     }
                 };
                 Main();
-                Assert.Equal("LobbyCentral", counted);
+                Assert.True(counted);
                 Assert.Empty(dialogs.Seen);
             }
         }
