@@ -78,12 +78,12 @@ namespace LobbyCentral.StandIn
                     case "checkin":
                         return CheckIn(query);
                     case "appointment":
-                        webSync.Publish("/" + data.CompanyID.ToUpperInvariant(), new Dictionary<string, object>
+                        PublishAlert(new Dictionary<string, object>
                         {
                             { "QueueID", QueueMonitorAppointment }, { "UserID", Convert.ToInt32(query["userID"]) },
                             { "LocationID", Convert.ToInt32(query["locID"]) }, { "RequestID", 0 },
                             { "CustomerName", query["name"] }, { "NotifyType", Convert.ToInt32(query["notifyType"]) }
-                        }, null);
+                        });
                         return Rows(null);
                     default:
                         return Error("400", "Unknown action.");
@@ -106,12 +106,18 @@ namespace LobbyCentral.StandIn
                 { "RequestID", requestID }, { "QueueID", queueID }, { "CustomerName", query["name"] },
                 { "Status", Waiting }, { "WaitingForID", assignedUserID }
             });
-            webSync.Publish("/" + data.CompanyID.ToUpperInvariant(), new Dictionary<string, object>
+            PublishAlert(new Dictionary<string, object>
             {
                 { "QueueID", queueID }, { "LocationID", queue["LocationID"] }, { "RequestID", requestID },
                 { "CustomerName", query["name"] }, { "Action", "checkin" }, { "AssignedUserID", assignedUserID }
-            }, null);
+            });
             return Rows(new object[] { new Dictionary<string, object> { { "RequestID", requestID } } });
+        }
+
+        // the server publishes its alerts on the company's channel, which Desktop Alert subscribes to
+        private void PublishAlert(Dictionary<string, object> alert)
+        {
+            webSync.Publish("/" + data.CompanyID.ToUpperInvariant(), alert, null);
         }
 
         private string Rows(IEnumerable<object> rows)

@@ -31,10 +31,7 @@ namespace VALMEBEX.WebSync.Core
 
             while (true)
             {
-                while (index < json.Length && char.IsWhiteSpace(json[index]))
-                {
-                    index++;
-                }
+                index = SkipWhiteSpace(json, index);
                 if (index == json.Length)
                 {
                     return !expectValue && _Modes.Count == 1;
@@ -57,11 +54,7 @@ namespace VALMEBEX.WebSync.Core
 
                     if (mode == JsonCheckerMode.Key)
                     {
-                        index = c == '"' ? CheckString(json, index) : -1;
-                        while (index > 0 && index < json.Length && char.IsWhiteSpace(json[index]))
-                        {
-                            index++;
-                        }
+                        index = c == '"' ? SkipWhiteSpace(json, CheckString(json, index)) : -1;
                         if (index < 0 || index == json.Length || json[index] != ':')
                         {
                             return false;
@@ -117,6 +110,18 @@ namespace VALMEBEX.WebSync.Core
                     return false;
                 }
             }
+        }
+
+        /// <summary>
+        /// Returns the index of the first character at or after the index that is not white space.
+        /// </summary>
+        private static int SkipWhiteSpace(string json, int index)
+        {
+            while (index >= 0 && index < json.Length && char.IsWhiteSpace(json[index]))
+            {
+                index++;
+            }
+            return index;
         }
 
         /// <summary>
