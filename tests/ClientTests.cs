@@ -205,14 +205,16 @@ namespace LobbyCentral.Tests
             using (StandIn standIn = new StandIn())
             {
                 Client client = Connected(standIn);
-                // the server forgets the client; its next calls fail
-                standIn.Server.WebSync.Handle("[{\"channel\":\"/meta/disconnect\",\"clientId\":\"" + client.ClientId + "\",\"id\":\"x\"}]");
                 SubscribeFailureArgs subscribeFailure = null;
                 BindFailureArgs bindFailure = null;
                 PublishFailureArgs publishFailure = null;
+                client.StartBatch();
                 client.Subscribe(new SubscribeArgs { Channel = "/x", OnFailure = e => subscribeFailure = e });
                 client.Bind(new BindArgs { Record = new Record("k", "1"), OnFailure = e => bindFailure = e });
                 client.Publish(new PublishArgs { Channel = "/x", DataJson = "1", OnFailure = e => publishFailure = e });
+                // the server forgets the client, and the calls go before its long-poll can re-handshake
+                standIn.Server.WebSync.Handle("[{\"channel\":\"/meta/disconnect\",\"clientId\":\"" + client.ClientId + "\",\"id\":\"x\"}]");
+                client.EndBatch();
                 Assert.True(StandIn.WaitFor(() => subscribeFailure != null && bindFailure != null && publishFailure != null));
                 Assert.Equal("Unknown client.", subscribeFailure.Exception.Message);
                 Assert.Empty(client.GetSubscribedChannels());
