@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using LobbyCentral.Online.Desktop_Alert;
 
@@ -87,19 +86,10 @@ namespace LobbyCentral.Tests
             return (string)Field(Field(notifier, name), "contentText");
         }
 
+        // waits as StandIn.WaitFor does, running the forms' messages meanwhile
         public static bool Pump(Func<bool> condition, int milliseconds = 15000)
         {
-            DateTime end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-            while (!condition())
-            {
-                if (DateTime.UtcNow > end)
-                {
-                    return false;
-                }
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return true;
+            return StandIn.WaitFor(() => { Application.DoEvents(); return condition(); }, milliseconds);
         }
 
         // a summary window started as Program starts it, connected and subscribed
