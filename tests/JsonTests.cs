@@ -45,6 +45,7 @@ namespace LobbyCentral.Tests
 
             SubscribedChannels channels = SubscribedChannels.FromJson(new SubscribedChannels(new[] { "/one", "/two" }).ToJson());
             Assert.Equal(new[] { "/one", "/two" }, channels.ToArray());
+            Assert.Equal(new[] { "/a,b", "/c" }, SubscribedChannels.FromJson(new SubscribedChannels(new[] { "/a,b", "/c" }).ToJson()).ToArray());
         }
 
         [Fact]

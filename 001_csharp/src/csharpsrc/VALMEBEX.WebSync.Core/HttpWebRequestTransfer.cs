@@ -127,6 +127,8 @@ namespace VALMEBEX.WebSync.Core
 							Finish(args, new ReceiveContentArgs() { Exception = ex });
 							return;
 						}
+						// release the error response's connection before the next attempt
+						(ex as WebException)?.Response?.Close();
 						continue;
 					}
 					break;
@@ -267,6 +269,8 @@ namespace VALMEBEX.WebSync.Core
                 }
                 else
                 {
+					// release the error response's connection before the next attempt
+					(ex as WebException)?.Response?.Close();
 					StartAsyncRequest(state);
 				}
 			}

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace VALMEBEX.WebSync.Core
 {
@@ -360,7 +362,8 @@ namespace VALMEBEX.WebSync.Core
 				}
 				else
 				{
-					array = arrayJson.Split(',');
+					// split at the commas between elements, not at those inside a string
+					array = Regex.Matches(arrayJson, @"(?:""(?:[^""\\]|\\.)*""|'(?:[^'\\]|\\.)*'|[^,""'])+").Cast<Match>().Select(match => match.Value).ToArray();
 
 					for (int index = 0; index < array.Length; index++)
 					{
