@@ -45,6 +45,9 @@ namespace LobbyCentral.Tests
                 Main();
                 Assert.True(counted);
                 Assert.Empty(dialogs.Seen);
+                // the password went in the login's body, not in a URL
+                Assert.Contains(standIn.Server.LobbyUrls, url => url.Contains("action=login_notifier"));
+                Assert.DoesNotContain(standIn.Server.LobbyUrls, url => url.Contains("password"));
             }
         }
 

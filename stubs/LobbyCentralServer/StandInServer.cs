@@ -1,10 +1,13 @@
 // STAND-IN: one small HTTP server on 127.0.0.1 serving the two servers that Desktop Alert talks to:
-// GET /LobbyHandler.ashx (LobbyHandlerStandIn) and POST /request.ashx (WebSyncStandIn).
+// /LobbyHandler.ashx (LobbyHandlerStandIn) and POST /request.ashx (WebSyncStandIn).
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading;
+using System.Web;
 
 namespace LobbyCentral.StandIn
 {
@@ -14,6 +17,9 @@ namespace LobbyCentral.StandIn
 
         public WebSyncStandIn WebSync { get; private set; }
         public LobbyHandlerStandIn Lobby { get; private set; }
+
+        // the LobbyHandler URLs asked for, as a server's log would show them
+        public readonly ConcurrentQueue<string> LobbyUrls = new ConcurrentQueue<string>();
 
         public StandInServer(int port, string dataFile)
         {
@@ -55,7 +61,14 @@ namespace LobbyCentral.StandIn
                 string path = context.Request.Url.AbsolutePath;
                 if (path.EndsWith("/LobbyHandler.ashx", StringComparison.OrdinalIgnoreCase))
                 {
-                    reply = Lobby.Handle(context.Request.QueryString);
+                    LobbyUrls.Enqueue(context.Request.RawUrl);
+                    // the action's parameters come in the query or, posted, in the body
+                    NameValueCollection query = new NameValueCollection(context.Request.QueryString);
+                    using (StreamReader reader = new StreamReader(context.Request.InputStream))
+                    {
+                        query.Add(HttpUtility.ParseQueryString(reader.ReadToEnd()));
+                    }
+                    reply = Lobby.Handle(query);
                 }
                 else if (path.EndsWith("/request.ashx", StringComparison.OrdinalIgnoreCase) && context.Request.QueryString["message"] != null)
                 {

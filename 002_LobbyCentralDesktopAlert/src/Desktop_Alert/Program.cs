@@ -135,14 +135,7 @@ namespace LobbyCentral.Online.Desktop_Alert
             try
             {
                 string url = "";
-                if (!parameters.Equals(""))
-                {
-                    url = string.Format("{0}/LobbyHandler.ashx?co_id={4}&src={1}&action={2}&{3}", WebServer, "{00000000-0000-0000-0000-000000000000}", action, parameters, Uri.EscapeDataString(companyID ?? ""));
-                }
-                else
-                {
-                    url = string.Format("{0}/LobbyHandler.ashx?co_id={3}&src={1}&action={2}", WebServer, "{00000000-0000-0000-0000-000000000000}", action, Uri.EscapeDataString(companyID ?? ""));
-                }
+                url = string.Format("{0}/LobbyHandler.ashx?co_id={3}&src={1}&action={2}", WebServer, "{00000000-0000-0000-0000-000000000000}", action, Uri.EscapeDataString(companyID ?? ""));
                 
                 System.Collections.ArrayList returnList;
 
@@ -151,6 +144,16 @@ namespace LobbyCentral.Online.Desktop_Alert
 
                 WebRequest request = WebRequest.Create(url);
                 request.UseDefaultCredentials = true;
+                //post the parameters, which may hold the password, in the body and not in the url
+                if (!parameters.Equals(""))
+                {
+                    request.Method = "POST";
+                    request.ContentType = "application/x-www-form-urlencoded";
+                    using (StreamWriter writer = new StreamWriter(request.GetRequestStream()))
+                    {
+                        writer.Write(parameters);
+                    }
+                }
                 
                 string json = "";
                 //pull data
