@@ -24,7 +24,7 @@ namespace LobbyCentral.Online.Desktop_Alert
         //delegates and handlers
         delegate void UpdateStatus(int count);
         delegate void ShowToast(string title, string content, int delayShowing, int delayStaying, int delayHiding, NotificationWindowType notifyType);
-        delegate void ShowBallonTipDelegate(string title, string message, int timeout, ToolTipIcon tipIcon);
+        delegate void ShowBalloonTipDelegate(string title, string message, int timeout, ToolTipIcon tipIcon);
         delegate void PlaySoundDelegate();
 
         private Client syncClient;
@@ -37,7 +37,7 @@ namespace LobbyCentral.Online.Desktop_Alert
 
         //Toast popup windows
         private TaskbarNotifier taskbarNotifier;
-        private TaskbarNotifier criticalNotifer;
+        private TaskbarNotifier criticalNotifier;
         private TaskbarNotifier appointmentNotifier;
         private TaskbarNotifier visitorNotifier;
 
@@ -168,12 +168,12 @@ namespace LobbyCentral.Online.Desktop_Alert
             taskbarNotifier.TitleRectangle = new Rectangle(40, 9, 120, 25);
             taskbarNotifier.ContentRectangle = new Rectangle(8, 30, 133, 68);
 
-            criticalNotifer = new TaskbarNotifier();
-            criticalNotifer.SetBackgroundBitmap(new Bitmap(GetType(), "LobbyCentralCritical.bmp"), Color.FromArgb(255, 0, 255));
-            criticalNotifer.SetCloseBitmap(new Bitmap(GetType(), "close.bmp"), Color.FromArgb(255, 0, 255), new Point(127, 100));
-            criticalNotifer.TitleRectangle = new Rectangle(40, 9, 120, 25);
-            criticalNotifer.ContentRectangle = new Rectangle(8, 30, 133, 68);
-            criticalNotifer.NormalContentColor = Color.White;
+            criticalNotifier = new TaskbarNotifier();
+            criticalNotifier.SetBackgroundBitmap(new Bitmap(GetType(), "LobbyCentralCritical.bmp"), Color.FromArgb(255, 0, 255));
+            criticalNotifier.SetCloseBitmap(new Bitmap(GetType(), "close.bmp"), Color.FromArgb(255, 0, 255), new Point(127, 100));
+            criticalNotifier.TitleRectangle = new Rectangle(40, 9, 120, 25);
+            criticalNotifier.ContentRectangle = new Rectangle(8, 30, 133, 68);
+            criticalNotifier.NormalContentColor = Color.White;
 
             appointmentNotifier = new TaskbarNotifier();
             appointmentNotifier.SetBackgroundBitmap(new Bitmap(GetType(), "skin.bmp"), Color.FromArgb(255, 0, 255));
@@ -278,14 +278,14 @@ namespace LobbyCentral.Online.Desktop_Alert
             catch (Exception) { }
         }
 
-        protected void ShowMesssagePopup(string title, string content, int delayShowing, int delayStaying, int delayHiding, NotificationWindowType windowType)
+        protected void ShowMessagePopup(string title, string content, int delayShowing, int delayStaying, int delayHiding, NotificationWindowType windowType)
         {
 
             if (windowType == NotificationWindowType.NORMAL)
                 taskbarNotifier.Show(title, content, delayShowing, delayStaying, delayHiding);
 
             if (windowType == NotificationWindowType.CRITICAL)
-                criticalNotifer.Show(title, content, delayShowing, delayStaying, delayHiding);
+                criticalNotifier.Show(title, content, delayShowing, delayStaying, delayHiding);
 
 
             if (windowType == NotificationWindowType.APPOINTMENT)
@@ -482,19 +482,19 @@ namespace LobbyCentral.Online.Desktop_Alert
                 {
                     if (!isWindowsRT)
                     {
-                        this.BeginInvoke(new ShowToast(ShowMesssagePopup), new object[] { "", content, 500, 3500, 500, NotificationWindowType.NORMAL });
+                        this.BeginInvoke(new ShowToast(ShowMessagePopup), new object[] { "", content, 500, 3500, 500, NotificationWindowType.NORMAL });
                         this.BeginInvoke(new PlaySoundDelegate(PlaySound));
                     }
                     else
                     {
-                        this.BeginInvoke(new ShowBallonTipDelegate(ShowBalloonTip), new object[] { "LobbyCentral", content, 500, ToolTipIcon.Info });
+                        this.BeginInvoke(new ShowBalloonTipDelegate(ShowBalloonTip), new object[] { "LobbyCentral", content, 500, ToolTipIcon.Info });
                     }
                 }
                 else
                 {
                     if (!isWindowsRT)
                     {
-                        ShowMesssagePopup("", content, 500, 3500, 500, NotificationWindowType.NORMAL);
+                        ShowMessagePopup("", content, 500, 3500, 500, NotificationWindowType.NORMAL);
                         PlaySound();
                     }
                     else
@@ -536,19 +536,19 @@ namespace LobbyCentral.Online.Desktop_Alert
                     {
                         if (!isWindowsRT)
                         {
-                            this.BeginInvoke(new ShowToast(ShowMesssagePopup), new object[] { "", msg, 500, 3500, 500, wType });
+                            this.BeginInvoke(new ShowToast(ShowMessagePopup), new object[] { "", msg, 500, 3500, 500, wType });
                             this.BeginInvoke(new PlaySoundDelegate(PlaySound));
                         }
                         else
                         {
-                            this.BeginInvoke(new ShowBallonTipDelegate(ShowBalloonTip), new object[] { "LobbyCentral", msg, 500, ToolTipIcon.Info });
+                            this.BeginInvoke(new ShowBalloonTipDelegate(ShowBalloonTip), new object[] { "LobbyCentral", msg, 500, ToolTipIcon.Info });
                         }
                     }
                     else
                     {
                         if (!isWindowsRT)
                         {
-                            ShowMesssagePopup("", msg, 500, 3500, 500, wType);
+                            ShowMessagePopup("", msg, 500, 3500, 500, wType);
                             PlaySound();
                         }
                         else

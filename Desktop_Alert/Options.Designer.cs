@@ -25,8 +25,8 @@ namespace LobbyCentral.Online.Desktop_Alert
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Options));
-            this.button1 = new System.Windows.Forms.Button();
-            this.button2 = new System.Windows.Forms.Button();
+            this.cmdSave = new System.Windows.Forms.Button();
+            this.cmdCancel = new System.Windows.Forms.Button();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
             this.apptCheckIn = new System.Windows.Forms.CheckBox();
             this.cmdBrowse = new System.Windows.Forms.Button();
@@ -49,25 +49,25 @@ namespace LobbyCentral.Online.Desktop_Alert
             this.groupBox3.SuspendLayout();
             this.SuspendLayout();
             // 
-            // button1
+            // cmdSave
             // 
-            this.button1.Location = new System.Drawing.Point(310, 334);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(75, 23);
-            this.button1.TabIndex = 2;
-            this.button1.Text = "Save";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.cmdSave.Location = new System.Drawing.Point(310, 334);
+            this.cmdSave.Name = "cmdSave";
+            this.cmdSave.Size = new System.Drawing.Size(75, 23);
+            this.cmdSave.TabIndex = 2;
+            this.cmdSave.Text = "Save";
+            this.cmdSave.UseVisualStyleBackColor = true;
+            this.cmdSave.Click += new System.EventHandler(this.cmdSave_Click);
             // 
-            // button2
+            // cmdCancel
             // 
-            this.button2.Location = new System.Drawing.Point(391, 334);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(75, 23);
-            this.button2.TabIndex = 3;
-            this.button2.Text = "Cancel";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new System.EventHandler(this.button2_Click);
+            this.cmdCancel.Location = new System.Drawing.Point(391, 334);
+            this.cmdCancel.Name = "cmdCancel";
+            this.cmdCancel.Size = new System.Drawing.Size(75, 23);
+            this.cmdCancel.TabIndex = 3;
+            this.cmdCancel.Text = "Cancel";
+            this.cmdCancel.UseVisualStyleBackColor = true;
+            this.cmdCancel.Click += new System.EventHandler(this.cmdCancel_Click);
             // 
             // groupBox1
             // 
@@ -252,8 +252,8 @@ namespace LobbyCentral.Online.Desktop_Alert
             this.ClientSize = new System.Drawing.Size(479, 372);
             this.Controls.Add(this.groupBox3);
             this.Controls.Add(this.groupBox1);
-            this.Controls.Add(this.button2);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.cmdCancel);
+            this.Controls.Add(this.cmdSave);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "Options";
@@ -270,8 +270,8 @@ namespace LobbyCentral.Online.Desktop_Alert
 
         #endregion
 
-        private System.Windows.Forms.Button button1;
-        private System.Windows.Forms.Button button2;
+        private System.Windows.Forms.Button cmdSave;
+        private System.Windows.Forms.Button cmdCancel;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.Button cmdBrowse;
         private System.Windows.Forms.TextBox filename;

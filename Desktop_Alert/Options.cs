@@ -82,7 +82,7 @@ namespace LobbyCentral.Online.Desktop_Alert
                 Close();
             }
         }
-        private void button2_Click(object sender, EventArgs e)
+        private void cmdCancel_Click(object sender, EventArgs e)
         {
             QueueOptionsChanged = false;
             Close();
@@ -112,7 +112,7 @@ namespace LobbyCentral.Online.Desktop_Alert
             filename.Text = openFileDialog1.FileName;
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void cmdSave_Click(object sender, EventArgs e)
         {
             try
             {

@@ -94,8 +94,8 @@ namespace LobbyCentral.Online.Desktop_Alert
                     System.Windows.Forms.Application.EnableVisualStyles();
                     System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
 
-                    System.Reflection.Assembly asmbly = System.Reflection.Assembly.GetExecutingAssembly();
-                    System.Version ver = asmbly.GetName().Version;
+                    System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
+                    System.Version ver = assembly.GetName().Version;
 
                     string test = ver.ToString();
 

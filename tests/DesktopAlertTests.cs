@@ -89,9 +89,9 @@ namespace LobbyCentral.Tests
 
                 ((TextBox)Field(options, "username")).Text = "alice";
                 ((TextBox)Field(options, "password")).Text = "secret";
-                Click(options, "button1_Click");
+                Click(options, "cmdSave_Click");
                 location.SelectedIndex = 1;
-                Click(options, "button1_Click");
+                Click(options, "cmdSave_Click");
 
                 Assert.Equal(new[]
                 {
@@ -122,7 +122,7 @@ namespace LobbyCentral.Tests
                 ((ComboBox)Field(options, "location")).SelectedIndex = 0;
                 ((TextBox)Field(options, "username")).Text = username;
                 ((TextBox)Field(options, "password")).Text = password;
-                Click(options, "button1_Click");
+                Click(options, "cmdSave_Click");
                 Assert.Equal(new[] { message }, dialogs.Seen);
                 Assert.Equal("", Settings["username"]);
                 Assert.True(options.Visible);
