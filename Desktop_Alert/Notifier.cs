@@ -28,7 +28,6 @@ namespace LobbyCentral.Online.Desktop_Alert
         delegate void PlaySoundDelegate();
 
         private Client syncClient;
-        private ArrayList queueLocations;
 
         public bool isTerminated = false;
         public bool isHidden = false;
@@ -194,14 +193,11 @@ namespace LobbyCentral.Online.Desktop_Alert
             try
             {
                 totalPending = 0;
-                foreach (object m in queueList)
+                foreach (String queueID in queueList)
                 {
-                    String queueID = (String)m;
                     string errorStatus = "";
                     string errorMessage = "";
                     ArrayList list = Program.CallWebHandler("getQMonitorList", String.Format("queueID={0}", queueID), out errorStatus, out errorMessage);
-
-                    JavaScriptSerializer serializer = new JavaScriptSerializer();
 
                     if (list != null)
                     {
@@ -358,8 +354,6 @@ namespace LobbyCentral.Online.Desktop_Alert
             {
                 foreach (object m in queueList)
                 {
-                    string locationID = (String)m;
-
                     syncClient.Unsubscribe(new UnsubscribeArgs
                     {
                         Channel = String.Format("/{0}", Properties.Settings.Default.companyID.ToUpper())
@@ -451,7 +445,7 @@ namespace LobbyCentral.Online.Desktop_Alert
 
                         //The deserialize (from json) does not work with Enum objects (returns a 0), so the
                         // types are sent as integers and parsed into the Enum values here for readability
-                        if (appAlertItem.NotifyType == 2)
+                        if (appAlertItem.NotifyType == (int)GalsaRel.LobbyCentral.NotifyType.REMOTE_APPOINTMENT_NOTIFICATION)
                         {
                             callBack_AppointmentNotification(appAlertItem.LocationID, appAlertItem.UserID, appAlertItem.RequestID, appAlertItem.CustomerName, GalsaRel.LobbyCentral.NotifyType.REMOTE_APPOINTMENT_NOTIFICATION);
                         }

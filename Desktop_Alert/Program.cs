@@ -97,8 +97,6 @@ namespace LobbyCentral.Online.Desktop_Alert
                     System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
                     System.Version ver = assembly.GetName().Version;
 
-                    string test = ver.ToString();
-
                     if (Properties.Settings.Default.ApplicationVersion != ver.ToString())
                     {
                         Properties.Settings.Default.Upgrade();
@@ -134,8 +132,7 @@ namespace LobbyCentral.Online.Desktop_Alert
         {
             try
             {
-                string url = "";
-                url = string.Format("{0}/LobbyHandler.ashx?co_id={3}&src={1}&action={2}", WebServer, "{00000000-0000-0000-0000-000000000000}", action, Uri.EscapeDataString(companyID ?? ""));
+                string url = string.Format("{0}/LobbyHandler.ashx?co_id={3}&src={1}&action={2}", WebServer, "{00000000-0000-0000-0000-000000000000}", action, Uri.EscapeDataString(companyID ?? ""));
                 
                 System.Collections.ArrayList returnList;
 
@@ -217,8 +214,7 @@ namespace LobbyCentral.Online.Desktop_Alert
         {
             try
             {
-                string url = "";
-                url = string.Format("{0}/LobbyHandler.ashx?co_id={2}&src={1}&action=checkCompanyID", WebServer, "{00000000-0000-0000-0000-000000000000}", Uri.EscapeDataString(companyID ?? ""));
+                string url = string.Format("{0}/LobbyHandler.ashx?co_id={2}&src={1}&action=checkCompanyID", WebServer, "{00000000-0000-0000-0000-000000000000}", Uri.EscapeDataString(companyID ?? ""));
 
                 errorValue = "";
                 errorMessage = "";
