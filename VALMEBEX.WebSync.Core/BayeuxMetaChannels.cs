@@ -15,7 +15,7 @@ namespace VALMEBEX.WebSync.Core
 		public const string MetaPrefix = "/meta/";
 
 		/// <summary>
-		/// Account for clients concurrency. Indicates that are to establish a connection.
+		/// Establishes a connection and gives the client its ID.
 		/// </summary>
 		public const string Handshake = "/meta/handshake";
 
@@ -30,12 +30,12 @@ namespace VALMEBEX.WebSync.Core
 		public const string Disconnect = "/meta/disconnect";
 
 		/// <summary>
-		/// Binds a client session to a device.
+		/// Binds records to a client.
 		/// </summary>
 		public const string Bind = "/meta/bind";
 
 		/// <summary>
-		/// Unbinds a client session from a device.
+		/// Unbinds records from a client.
 		/// </summary>
 		public const string Unbind = "/meta/unbind";
 

@@ -32,7 +32,7 @@ namespace VALMEBEX.WebSync.Core
 
         /// <summary>
         /// Gets or sets the list of bindings in the event that the given Message
-        /// is a subscribe or unsubscribe message.
+        /// is a bind or unbind message.
         /// </summary>
         public List<Record> Binding { get; internal set; }
 
