@@ -54,7 +54,7 @@ namespace VALMEBEX.WebSync.Core
 		{
 			RequestUrl = args.RequestUrl ?? "http://server.example/request.ashx";
 			RequestTimeout = args.RequestTimeout > 0 ? args.RequestTimeout : 15000;
-			DomainName = SanitizeDomainName(args.DomainName ?? "localhost");
+			DomainName = SanitizeDomainName(args.DomainName ?? Constants.DefaultDomainName);
 			Retries = args.Retries;
 			Synchronous = args.Synchronous;
 			OnRequestCreated = args.OnRequestCreated;

@@ -21,7 +21,7 @@ namespace VALMEBEX.WebSync.Core
 		private string _Channel;
 		private string _Data;
 		private string _Ext;
-		private bool? _Succesful;
+		private bool? _Successful;
 		private string _Error;
 		private string _Timestamp;
 
@@ -96,11 +96,11 @@ namespace VALMEBEX.WebSync.Core
 		{
 			get
 			{
-				return _Succesful;
+				return _Successful;
 			}
 			set
 			{
-				_Succesful = value;
+				_Successful = value;
 				IsDirty = true;
 			}
 		}

@@ -200,7 +200,7 @@ namespace VALMEBEX.WebSync.Core {
     public Client(ClientArgs clientArgs)
       : base(clientArgs) {
       BoundRecords = new BoundRecords();
-      DomainKey = clientArgs.DomainKey ?? "11111111-1111-1111-1111-111111111111";
+      DomainKey = clientArgs.DomainKey ?? Constants.DefaultDomainKey;
       StreamRequestUrl = clientArgs.StreamRequestUrl ?? RequestUrl;
       StreamRequestTimeout = clientArgs.StreamRequestTimeout > 0 ? clientArgs.StreamRequestTimeout : RequestTimeout + 25000;
       IgnoreBayeuxIntervalAdvice = clientArgs.IgnoreBayeuxIntervalAdvice;
@@ -1134,7 +1134,7 @@ namespace VALMEBEX.WebSync.Core {
         RequestQueue = new Dictionary<string, List<ClientRequest>>();
       }
       foreach (string processQueueKey in processQueue.Keys) {
-        bool synchronous = processQueueKey.Substring(0, 1) == "1" ? true : false;
+        bool synchronous = processQueueKey.Substring(0, 1) == "1";
         string url = processQueueKey.Substring(1);
         Send(processQueue[processQueueKey].ToArray(), url, synchronous, false);
       }

@@ -20,7 +20,7 @@ namespace VALMEBEX.WebSync.Core
         /// <param name="requestUrl">The URL of the WebSync server.</param>
         public ClientArgs(string requestUrl)
         {
-            DomainKey = "11111111-1111-1111-1111-111111111111";
+            DomainKey = Constants.DefaultDomainKey;
             RequestUrl = requestUrl;
         }
 

@@ -19,7 +19,7 @@ namespace VALMEBEX.WebSync.Core
 		/// <param name="requestUrl">The request url for publications.</param>
 		public PublisherArgs(string requestUrl)
 		{
-			DomainKey = "11111111-1111-1111-1111-111111111111";
+			DomainKey = Constants.DefaultDomainKey;
 			RequestUrl = requestUrl;
 		}
 
