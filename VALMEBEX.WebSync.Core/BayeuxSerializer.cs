@@ -4,30 +4,30 @@ using System.Text;
 namespace VALMEBEX.WebSync.Core {
     internal class BayeuxSerializer {
         public static string SerializeAdvice(BayeuxAdvice advice) {
-            return BaseSerializer.SerializeObjectJson<BayeuxAdvice>(advice, new SerializePropertiesCallback<BayeuxAdvice>(SerializeAdviceProperties));
+            return BaseSerializer.SerializeObjectJson<BayeuxAdvice>(advice, SerializeAdviceProperties);
         }
         internal static void SerializeAdviceProperties(BayeuxAdvice advice, StringBuilder json) {
             SerializeBaseAdviceProperties(advice, json);
-            if ((advice.CallbackPolling != null))
+            if (advice.CallbackPolling != null)
             {
-                json.Append((BaseSerializer.SerializeString("callback-polling") + (":" + (SerializeBaseAdvice(advice.CallbackPolling) + ","))));
+                json.Append(BaseSerializer.SerializeString("callback-polling") + ":" + SerializeBaseAdvice(advice.CallbackPolling) + ",");
             }
-            if ((advice.LongPolling != null))
+            if (advice.LongPolling != null)
             {
-                json.Append((BaseSerializer.SerializeString("long-polling") + (":" + (SerializeBaseAdvice(advice.LongPolling) + ","))));
+                json.Append(BaseSerializer.SerializeString("long-polling") + ":" + SerializeBaseAdvice(advice.LongPolling) + ",");
             }
         }
         public static BayeuxAdvice DeserializeAdvice(string adviceJson) {
-            return BaseSerializer.DeserializeObjectJson<BayeuxAdvice>(adviceJson, new DeserializePropertyCallback<BayeuxAdvice>(DeserializeAdviceProperty));
+            return BaseSerializer.DeserializeObjectJson<BayeuxAdvice>(adviceJson, DeserializeAdviceProperty);
         }
         internal static void DeserializeAdviceProperty(BayeuxAdvice advice, string name, string value) {
-            if ((BaseSerializer.DeserializeString(name) == "long-polling"))
+            if (BaseSerializer.DeserializeString(name) == "long-polling")
             {
                 advice.LongPolling = DeserializeBaseAdvice(value);
             }
             else
             {
-                if ((BaseSerializer.DeserializeString(name) == "callback-polling"))
+                if (BaseSerializer.DeserializeString(name) == "callback-polling")
                 {
                     advice.CallbackPolling = DeserializeBaseAdvice(value);
                 }
@@ -38,39 +38,39 @@ namespace VALMEBEX.WebSync.Core {
             }
         }
         public static string SerializeBaseAdvice(BayeuxBaseAdvice baseAdvice) {
-            return BaseSerializer.SerializeObjectJson<BayeuxBaseAdvice>(baseAdvice, new SerializePropertiesCallback<BayeuxBaseAdvice>(SerializeBaseAdviceProperties));
+            return BaseSerializer.SerializeObjectJson<BayeuxBaseAdvice>(baseAdvice, SerializeBaseAdviceProperties);
         }
         internal static void SerializeBaseAdviceProperties(BayeuxBaseAdvice baseAdvice, StringBuilder json) {
-            if ((baseAdvice.Hosts != null))
+            if (baseAdvice.Hosts != null)
             {
-                json.Append((BaseSerializer.SerializeString("hosts") + (":" + (BaseSerializer.SerializeStringArray(baseAdvice.Hosts) + ","))));
+                json.Append(BaseSerializer.SerializeString("hosts") + ":" + BaseSerializer.SerializeStringArray(baseAdvice.Hosts) + ",");
             }
             if (baseAdvice.Interval.HasValue)
             {
-                json.Append((BaseSerializer.SerializeString("interval") + (":" + (BaseSerializer.SerializeInteger(baseAdvice.Interval) + ","))));
+                json.Append(BaseSerializer.SerializeString("interval") + ":" + BaseSerializer.SerializeInteger(baseAdvice.Interval) + ",");
             }
             if (baseAdvice.Reconnect.HasValue)
             {
-                json.Append((BaseSerializer.SerializeString("reconnect") + (":" + (SerializeReconnectAdvice(baseAdvice.Reconnect.Value) + ","))));
+                json.Append(BaseSerializer.SerializeString("reconnect") + ":" + SerializeReconnectAdvice(baseAdvice.Reconnect.Value) + ",");
             }
         }
         public static BayeuxBaseAdvice DeserializeBaseAdvice(string baseAdviceJson) {
-            return BaseSerializer.DeserializeObjectJson<BayeuxBaseAdvice>(baseAdviceJson, new DeserializePropertyCallback<BayeuxBaseAdvice>(DeserializeBaseAdviceProperty));
+            return BaseSerializer.DeserializeObjectJson<BayeuxBaseAdvice>(baseAdviceJson, DeserializeBaseAdviceProperty);
         }
         internal static void DeserializeBaseAdviceProperty(BayeuxBaseAdvice advice, string name, string value) {
-            if ((BaseSerializer.DeserializeString(name) == "hosts"))
+            if (BaseSerializer.DeserializeString(name) == "hosts")
             {
                 advice.Hosts = BaseSerializer.DeserializeStringArray(value);
             }
             else
             {
-                if ((BaseSerializer.DeserializeString(name) == "interval"))
+                if (BaseSerializer.DeserializeString(name) == "interval")
                 {
                     advice.Interval = BaseSerializer.DeserializeInteger(value);
                 }
                 else
                 {
-                    if ((BaseSerializer.DeserializeString(name) == "reconnect"))
+                    if (BaseSerializer.DeserializeString(name) == "reconnect")
                     {
                         advice.Reconnect = DeserializeReconnectAdvice(value);
                     }
@@ -78,43 +78,41 @@ namespace VALMEBEX.WebSync.Core {
             }
         }
         public static string SerializeReconnectAdvice(BayeuxReconnectAdvice reconnectAdvice) {
-            string tmp;
-            tmp = null;
-            BayeuxReconnectAdvice reconnectAdviceTmp = reconnectAdvice;
-            if ((reconnectAdviceTmp == BayeuxReconnectAdvice.Retry))
+            string value = null;
+            if (reconnectAdvice == BayeuxReconnectAdvice.Retry)
             {
-                tmp = "retry";
+                value = "retry";
             }
             else
             {
-                if ((reconnectAdviceTmp == BayeuxReconnectAdvice.Handshake))
+                if (reconnectAdvice == BayeuxReconnectAdvice.Handshake)
                 {
-                    tmp = "handshake";
+                    value = "handshake";
                 }
                 else
                 {
-                    if ((reconnectAdviceTmp == BayeuxReconnectAdvice.None))
+                    if (reconnectAdvice == BayeuxReconnectAdvice.None)
                     {
-                        tmp = "none";
+                        value = "none";
                     }
                 }
             }
-            return BaseSerializer.SerializeString(tmp);
+            return BaseSerializer.SerializeString(value);
         }
         public static BayeuxReconnectAdvice DeserializeReconnectAdvice(string reconnectAdviceJson) {
-            if ((BaseSerializer.DeserializeString(reconnectAdviceJson) == "retry"))
+            if (BaseSerializer.DeserializeString(reconnectAdviceJson) == "retry")
             {
                 return BayeuxReconnectAdvice.Retry;
             }
             else
             {
-                if ((BaseSerializer.DeserializeString(reconnectAdviceJson) == "handshake"))
+                if (BaseSerializer.DeserializeString(reconnectAdviceJson) == "handshake")
                 {
                     return BayeuxReconnectAdvice.Handshake;
                 }
                 else
                 {
-                    if ((BaseSerializer.DeserializeString(reconnectAdviceJson) == "none"))
+                    if (BaseSerializer.DeserializeString(reconnectAdviceJson) == "none")
                     {
                         return BayeuxReconnectAdvice.None;
                     }
@@ -124,39 +122,39 @@ namespace VALMEBEX.WebSync.Core {
             throw new ArgumentException("Unknown reconnect advice.");
         }
         public static string SerializeRecord(BayeuxRecord record) {
-            return BaseSerializer.SerializeObjectJson<BayeuxRecord>(record, new SerializePropertiesCallback<BayeuxRecord>(SerializeRecordProperties));
+            return BaseSerializer.SerializeObjectJson<BayeuxRecord>(record, SerializeRecordProperties);
         }
         internal static void SerializeRecordProperties(BayeuxRecord record, StringBuilder json) {
             if (!string.IsNullOrEmpty(record.Key))
             {
-                json.Append((BaseSerializer.SerializeString("key") + (":" + (BaseSerializer.SerializeString(record.Key) + ","))));
+                json.Append(BaseSerializer.SerializeString("key") + ":" + BaseSerializer.SerializeString(record.Key) + ",");
             }
-            if ((record.Private.GetValueOrDefault() != false))
+            if (record.Private.GetValueOrDefault())
             {
-                json.Append((BaseSerializer.SerializeString("private") + (":" + (BaseSerializer.SerializeBoolean(record.Private) + ","))));
+                json.Append(BaseSerializer.SerializeString("private") + ":" + BaseSerializer.SerializeBoolean(record.Private) + ",");
             }
             if (!string.IsNullOrEmpty(record.Value))
             {
-                json.Append((BaseSerializer.SerializeString("value") + (":" + (BaseSerializer.SerializeRaw(record.Value) + ","))));
+                json.Append(BaseSerializer.SerializeString("value") + ":" + BaseSerializer.SerializeRaw(record.Value) + ",");
             }
         }
         public static BayeuxRecord DeserializeRecord(string recordJson) {
-            return BaseSerializer.DeserializeObjectJson<BayeuxRecord>(recordJson, new DeserializePropertyCallback<BayeuxRecord>(DeserializeRecordProperty));
+            return BaseSerializer.DeserializeObjectJson<BayeuxRecord>(recordJson, DeserializeRecordProperty);
         }
         internal static void DeserializeRecordProperty(BayeuxRecord record, string name, string value) {
-            if ((BaseSerializer.DeserializeString(name) == "key"))
+            if (BaseSerializer.DeserializeString(name) == "key")
             {
                 record.Key = BaseSerializer.DeserializeString(value);
             }
             else
             {
-                if ((BaseSerializer.DeserializeString(name) == "private"))
+                if (BaseSerializer.DeserializeString(name) == "private")
                 {
                     record.Private = BaseSerializer.DeserializeBoolean(value);
                 }
                 else
                 {
-                    if ((BaseSerializer.DeserializeString(name) == "value"))
+                    if (BaseSerializer.DeserializeString(name) == "value")
                     {
                         record.Value = BaseSerializer.DeserializeRaw(value);
                     }
@@ -164,17 +162,17 @@ namespace VALMEBEX.WebSync.Core {
             }
         }
         public static string SerializeRecordArray(BayeuxRecord[] records) {
-            return BaseSerializer.SerializeObjectArrayJson<BayeuxRecord>(records, new SerializeObjectsCallback<BayeuxRecord>(SerializeRecordObjects));
+            return BaseSerializer.SerializeObjectArrayJson<BayeuxRecord>(records, SerializeRecordObjects);
         }
         internal static void SerializeRecordObjects(BayeuxRecord[] records, StringBuilder json) {
             foreach (BayeuxRecord record in records)
             {
-                json.Append((SerializeRecord(record) + ","));
+                json.Append(SerializeRecord(record) + ",");
             }
         }
         public static BayeuxRecord[] DeserializeRecordArray(string recordsJson) {
-            List<BayeuxRecord> records = BaseSerializer.DeserializeObjectArrayJson<BayeuxRecord>(recordsJson, new DeserializeObjectCallback<BayeuxRecord>(DeserializeRecordObject));
-            if ((records != null))
+            List<BayeuxRecord> records = BaseSerializer.DeserializeObjectArrayJson<BayeuxRecord>(recordsJson, DeserializeRecordObject);
+            if (records != null)
             {
                 return records.ToArray();
             }
@@ -185,136 +183,136 @@ namespace VALMEBEX.WebSync.Core {
             records.Add(DeserializeRecord(json));
         }
         public static string SerializeMessage(BayeuxMessage message) {
-            return BaseSerializer.SerializeObjectJson<BayeuxMessage>(message, new SerializePropertiesCallback<BayeuxMessage>(SerializeMessageProperties));
+            return BaseSerializer.SerializeObjectJson<BayeuxMessage>(message, SerializeMessageProperties);
         }
         internal static void SerializeMessageProperties(BayeuxMessage message, StringBuilder json) {
-            if ((message.Advice != null))
+            if (message.Advice != null)
             {
-                json.Append((BaseSerializer.SerializeString("advice") + (":" + (SerializeAdvice(message.Advice) + ","))));
+                json.Append(BaseSerializer.SerializeString("advice") + ":" + SerializeAdvice(message.Advice) + ",");
             }
-            if ((message.Binding != null))
+            if (message.Binding != null)
             {
-                json.Append((BaseSerializer.SerializeString("binding") + (":" + (SerializeRecordArray(message.Binding) + ","))));
+                json.Append(BaseSerializer.SerializeString("binding") + ":" + SerializeRecordArray(message.Binding) + ",");
             }
-            if ((message.Channel != null))
+            if (message.Channel != null)
             {
-                json.Append((BaseSerializer.SerializeString("channel") + (":" + (BaseSerializer.SerializeString(message.Channel) + ","))));
+                json.Append(BaseSerializer.SerializeString("channel") + ":" + BaseSerializer.SerializeString(message.Channel) + ",");
             }
-            if ((message.ClientId != null))
+            if (message.ClientId != null)
             {
-                json.Append((BaseSerializer.SerializeString("clientId") + (":" + (BaseSerializer.SerializeString(message.ClientId) + ","))));
+                json.Append(BaseSerializer.SerializeString("clientId") + ":" + BaseSerializer.SerializeString(message.ClientId) + ",");
             }
             if (message.ConnectionType.HasValue)
             {
-                json.Append((BaseSerializer.SerializeString("connectionType") + (":" + (SerializeConnectionType(message.ConnectionType.Value) + ","))));
+                json.Append(BaseSerializer.SerializeString("connectionType") + ":" + SerializeConnectionType(message.ConnectionType.Value) + ",");
             }
-            if ((message.Error != null))
+            if (message.Error != null)
             {
-                json.Append((BaseSerializer.SerializeString("error") + (":" + (BaseSerializer.SerializeString(message.Error) + ","))));
+                json.Append(BaseSerializer.SerializeString("error") + ":" + BaseSerializer.SerializeString(message.Error) + ",");
             }
-            if ((message.Id != null))
+            if (message.Id != null)
             {
-                json.Append((BaseSerializer.SerializeString("id") + (":" + (BaseSerializer.SerializeString(message.Id) + ","))));
+                json.Append(BaseSerializer.SerializeString("id") + ":" + BaseSerializer.SerializeString(message.Id) + ",");
             }
-            if ((message.MinimumVersion != null))
+            if (message.MinimumVersion != null)
             {
-                json.Append((BaseSerializer.SerializeString("minimumVersion") + (":" + (BaseSerializer.SerializeString(message.MinimumVersion) + ","))));
+                json.Append(BaseSerializer.SerializeString("minimumVersion") + ":" + BaseSerializer.SerializeString(message.MinimumVersion) + ",");
             }
-            if ((message.Subscription != null))
+            if (message.Subscription != null)
             {
-                json.Append((BaseSerializer.SerializeString("subscription") + (":" + (BaseSerializer.SerializeStringArray(message.Subscription) + ","))));
+                json.Append(BaseSerializer.SerializeString("subscription") + ":" + BaseSerializer.SerializeStringArray(message.Subscription) + ",");
             }
             if (message.Successful.HasValue)
             {
-                json.Append((BaseSerializer.SerializeString("successful") + (":" + (BaseSerializer.SerializeBoolean(message.Successful.Value) + ","))));
+                json.Append(BaseSerializer.SerializeString("successful") + ":" + BaseSerializer.SerializeBoolean(message.Successful.Value) + ",");
             }
-            if ((message.SupportedConnectionTypes != null))
+            if (message.SupportedConnectionTypes != null)
             {
-                json.Append((BaseSerializer.SerializeString("supportedConnectionTypes") + (":" + (SerializeConnectionTypeArray(message.SupportedConnectionTypes) + ","))));
+                json.Append(BaseSerializer.SerializeString("supportedConnectionTypes") + ":" + SerializeConnectionTypeArray(message.SupportedConnectionTypes) + ",");
             }
-            if ((message.Timestamp != null))
+            if (message.Timestamp != null)
             {
-                json.Append((BaseSerializer.SerializeString("timestamp") + (":" + (BaseSerializer.SerializeString(message.Timestamp) + ","))));
+                json.Append(BaseSerializer.SerializeString("timestamp") + ":" + BaseSerializer.SerializeString(message.Timestamp) + ",");
             }
-            if ((message.Version != null))
+            if (message.Version != null)
             {
-                json.Append((BaseSerializer.SerializeString("version") + (":" + (BaseSerializer.SerializeString(message.Version) + ","))));
+                json.Append(BaseSerializer.SerializeString("version") + ":" + BaseSerializer.SerializeString(message.Version) + ",");
             }
-            if ((message.Ext != null))
+            if (message.Ext != null)
             {
-                json.Append((BaseSerializer.SerializeString("ext") + (":" + (BaseSerializer.SerializeRaw(message.Ext) + ","))));
+                json.Append(BaseSerializer.SerializeString("ext") + ":" + BaseSerializer.SerializeRaw(message.Ext) + ",");
             }
-            if ((message.Data != null))
+            if (message.Data != null)
             {
-                json.Append((BaseSerializer.SerializeString("data") + (":" + (BaseSerializer.SerializeRaw(message.Data) + ","))));
+                json.Append(BaseSerializer.SerializeString("data") + ":" + BaseSerializer.SerializeRaw(message.Data) + ",");
             }
         }
         public static BayeuxMessage DeserializeMessage(string messageJson) {
-            return BaseSerializer.DeserializeObjectJson<BayeuxMessage>(messageJson, new DeserializePropertyCallback<BayeuxMessage>(DeserializeMessageProperty));
+            return BaseSerializer.DeserializeObjectJson<BayeuxMessage>(messageJson, DeserializeMessageProperty);
         }
         internal static void DeserializeMessageProperty(BayeuxMessage message, string name, string value) {
             string nameTmp = BaseSerializer.DeserializeString(name);
-            if ((nameTmp == "advice"))
+            if (nameTmp == "advice")
             {
                 message.Advice = DeserializeAdvice(value);
             }
             else
             {
-                if ((nameTmp == "binding"))
+                if (nameTmp == "binding")
                 {
                     message.Binding = DeserializeRecordArray(value);
                 }
                 else
                 {
-                    if ((nameTmp == "channel"))
+                    if (nameTmp == "channel")
                     {
                         message.Channel = BaseSerializer.DeserializeString(value);
                     }
                     else
                     {
-                        if ((nameTmp == "clientId"))
+                        if (nameTmp == "clientId")
                         {
                             message.ClientId = BaseSerializer.DeserializeString(value);
                         }
                         else
                         {
-                            if ((nameTmp == "connectionType"))
+                            if (nameTmp == "connectionType")
                             {
                                 message.ConnectionType = DeserializeConnectionType(value);
                             }
                             else
                             {
-                                if ((nameTmp == "data"))
+                                if (nameTmp == "data")
                                 {
                                     message.Data = BaseSerializer.DeserializeRaw(value);
                                 }
                                 else
                                 {
-                                    if ((nameTmp == "error"))
+                                    if (nameTmp == "error")
                                     {
                                         message.Error = BaseSerializer.DeserializeString(value);
                                     }
                                     else
                                     {
-                                        if ((nameTmp == "ext"))
+                                        if (nameTmp == "ext")
                                         {
                                             message.Ext = BaseSerializer.DeserializeRaw(value);
                                         }
                                         else
                                         {
-                                            if ((nameTmp == "id"))
+                                            if (nameTmp == "id")
                                             {
                                                 message.Id = BaseSerializer.DeserializeString(value);
                                             }
                                             else
                                             {
-                                                if ((nameTmp == "minimumVersion"))
+                                                if (nameTmp == "minimumVersion")
                                                 {
                                                     message.MinimumVersion = BaseSerializer.DeserializeString(value);
                                                 }
                                                 else
                                                 {
-                                                    if ((nameTmp == "subscription"))
+                                                    if (nameTmp == "subscription")
                                                     {
                                                         if (value.StartsWith("["))
                                                         {
@@ -325,49 +323,48 @@ namespace VALMEBEX.WebSync.Core {
                                                             string subscription = BaseSerializer.DeserializeString(value);
                                                             if (!string.IsNullOrEmpty(subscription))
                                                             {
-                                                                message.Subscription = new string[] {
-                                                                                subscription};
+                                                                message.Subscription = new string[] { subscription };
                                                             }
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        if ((nameTmp == "successful"))
+                                                        if (nameTmp == "successful")
                                                         {
                                                             message.Successful = BaseSerializer.DeserializeBoolean(value);
                                                         }
                                                         else
                                                         {
-                                                            if ((nameTmp == "supportedConnectionTypes"))
+                                                            if (nameTmp == "supportedConnectionTypes")
                                                             {
                                                                 message.SupportedConnectionTypes = DeserializeConnectionTypeArray(value);
                                                             }
                                                             else
                                                             {
-                                                                if ((nameTmp == "timestamp"))
+                                                                if (nameTmp == "timestamp")
                                                                 {
                                                                     message.Timestamp = BaseSerializer.DeserializeString(value);
                                                                 }
                                                                 else
                                                                 {
-                                                                    if ((nameTmp == "version"))
+                                                                    if (nameTmp == "version")
                                                                     {
                                                                         message.Version = BaseSerializer.DeserializeString(value);
                                                                     }
                                                                 } } } } } } } } } } } } } }
         }
         public static string SerializeMessageArray(BayeuxMessage[] messages) {
-            return BaseSerializer.SerializeObjectArrayJson<BayeuxMessage>(messages, new SerializeObjectsCallback<BayeuxMessage>(SerializeMessageObjects));
+            return BaseSerializer.SerializeObjectArrayJson<BayeuxMessage>(messages, SerializeMessageObjects);
         }
         internal static void SerializeMessageObjects(BayeuxMessage[] messages, StringBuilder json) {
             foreach (BayeuxMessage message in messages)
             {
-                json.Append((SerializeMessage(message) + ","));
+                json.Append(SerializeMessage(message) + ",");
             }
         }
         public static BayeuxMessage[] DeserializeMessageArray(string messagesJson) {
-            List<BayeuxMessage> messages = BaseSerializer.DeserializeObjectArrayJson<BayeuxMessage>(messagesJson, new DeserializeObjectCallback<BayeuxMessage>(DeserializeMessageObject));
-            if ((messages != null))
+            List<BayeuxMessage> messages = BaseSerializer.DeserializeObjectArrayJson<BayeuxMessage>(messagesJson, DeserializeMessageObject);
+            if (messages != null)
             {
                 return messages.ToArray();
             }
@@ -378,56 +375,54 @@ namespace VALMEBEX.WebSync.Core {
             messages.Add(DeserializeMessage(json));
         }
         public static string SerializeConnectionType(BayeuxConnectionType connectionType) {
-            string tmp;
-            tmp = null;
-            BayeuxConnectionType connectionTypeTmp = connectionType;
-            if ((connectionTypeTmp == BayeuxConnectionType.CallbackPolling))
+            string value = null;
+            if (connectionType == BayeuxConnectionType.CallbackPolling)
             {
-                tmp = "callback-polling";
+                value = "callback-polling";
             }
             else
             {
-                if ((connectionTypeTmp == BayeuxConnectionType.LongPolling))
+                if (connectionType == BayeuxConnectionType.LongPolling)
                 {
-                    tmp = "long-polling";
+                    value = "long-polling";
                 }
                 else
                 {
-                    if ((connectionTypeTmp == BayeuxConnectionType.IFrame))
+                    if (connectionType == BayeuxConnectionType.IFrame)
                     {
-                        tmp = "iframe";
+                        value = "iframe";
                     }
                     else
                     {
-                        if ((connectionTypeTmp == BayeuxConnectionType.Flash))
+                        if (connectionType == BayeuxConnectionType.Flash)
                         {
-                            tmp = "flash";
+                            value = "flash";
                         }
                     }
                 }
             }
-            return BaseSerializer.SerializeString(tmp);
+            return BaseSerializer.SerializeString(value);
         }
         public static BayeuxConnectionType DeserializeConnectionType(string connectionTypeJson) {
-            if ((BaseSerializer.DeserializeString(connectionTypeJson) == "long-polling"))
+            if (BaseSerializer.DeserializeString(connectionTypeJson) == "long-polling")
             {
                 return BayeuxConnectionType.LongPolling;
             }
             else
             {
-                if ((BaseSerializer.DeserializeString(connectionTypeJson) == "callback-polling"))
+                if (BaseSerializer.DeserializeString(connectionTypeJson) == "callback-polling")
                 {
                     return BayeuxConnectionType.CallbackPolling;
                 }
                 else
                 {
-                    if ((BaseSerializer.DeserializeString(connectionTypeJson) == "iframe"))
+                    if (BaseSerializer.DeserializeString(connectionTypeJson) == "iframe")
                     {
                         return BayeuxConnectionType.IFrame;
                     }
                     else
                     {
-                        if ((BaseSerializer.DeserializeString(connectionTypeJson) == "flash"))
+                        if (BaseSerializer.DeserializeString(connectionTypeJson) == "flash")
                         {
                             return BayeuxConnectionType.Flash;
                         }
@@ -444,25 +439,22 @@ namespace VALMEBEX.WebSync.Core {
                 connectionTypesJson.Add(SerializeConnectionType(connectionType));
             }
 
-            return ("[" + (string.Join(",", connectionTypesJson.ToArray()) + "]"));
+            return "[" + string.Join(",", connectionTypesJson.ToArray()) + "]";
         }
         public static BayeuxConnectionType[] DeserializeConnectionTypeArray(string connectionTypesJson) {
-            if ((string.IsNullOrEmpty(connectionTypesJson) || (connectionTypesJson == "null")))
+            if (string.IsNullOrEmpty(connectionTypesJson) || (connectionTypesJson == "null"))
             {
                 return null;
             }
-            if ((connectionTypesJson.Length < 2))
+            if (connectionTypesJson.Length < 2)
             {
                 return null;
             }
             List<BayeuxConnectionType> connectionTypes = new List<BayeuxConnectionType>();
-            if ((((connectionTypesJson[0] == '[') 
-                        && (connectionTypesJson[(connectionTypesJson.Length - 1)] == ']')) 
-                        && (2 < connectionTypesJson.Length)))
+            if (connectionTypesJson[0] == '[' && connectionTypesJson[connectionTypesJson.Length - 1] == ']' && 2 < connectionTypesJson.Length)
             {
-                connectionTypesJson = connectionTypesJson.Substring(1, (connectionTypesJson.Length - 2));
-                string[] connectionTypesArray = connectionTypesJson.Split(new char[] {
-                                ','});
+                connectionTypesJson = connectionTypesJson.Substring(1, connectionTypesJson.Length - 2);
+                string[] connectionTypesArray = connectionTypesJson.Split(',');
                 foreach (string connectionTypeJson in connectionTypesArray)
                 {
                     connectionTypes.Add(DeserializeConnectionType(connectionTypeJson));
@@ -472,86 +464,86 @@ namespace VALMEBEX.WebSync.Core {
             return connectionTypes.ToArray();
         }
         public static string SerializePublication(BayeuxPublication publication) {
-            return BaseSerializer.SerializeObjectJson<BayeuxPublication>(publication, new SerializePropertiesCallback<BayeuxPublication>(SerializePublicationProperties));
+            return BaseSerializer.SerializeObjectJson<BayeuxPublication>(publication, SerializePublicationProperties);
         }
         internal static void SerializePublicationProperties(BayeuxPublication publication, StringBuilder json) {
-            if ((publication.Channel != null))
+            if (publication.Channel != null)
             {
-                json.Append((BaseSerializer.SerializeString("channel") + (":" + (BaseSerializer.SerializeString(publication.Channel) + ","))));
+                json.Append(BaseSerializer.SerializeString("channel") + ":" + BaseSerializer.SerializeString(publication.Channel) + ",");
             }
-            if ((publication.Error != null))
+            if (publication.Error != null)
             {
-                json.Append((BaseSerializer.SerializeString("error") + (":" + (BaseSerializer.SerializeString(publication.Error) + ","))));
+                json.Append(BaseSerializer.SerializeString("error") + ":" + BaseSerializer.SerializeString(publication.Error) + ",");
             }
             if (publication.Successful.HasValue)
             {
-                json.Append((BaseSerializer.SerializeString("successful") + (":" + (BaseSerializer.SerializeBoolean(publication.Successful.Value) + ","))));
+                json.Append(BaseSerializer.SerializeString("successful") + ":" + BaseSerializer.SerializeBoolean(publication.Successful.Value) + ",");
             }
-            if ((publication.Timestamp != null))
+            if (publication.Timestamp != null)
             {
-                json.Append((BaseSerializer.SerializeString("timestamp") + (":" + (BaseSerializer.SerializeString(publication.Timestamp) + ","))));
+                json.Append(BaseSerializer.SerializeString("timestamp") + ":" + BaseSerializer.SerializeString(publication.Timestamp) + ",");
             }
-            if ((publication.Ext != null))
+            if (publication.Ext != null)
             {
-                json.Append((BaseSerializer.SerializeString("ext") + (":" + (BaseSerializer.SerializeRaw(publication.Ext) + ","))));
+                json.Append(BaseSerializer.SerializeString("ext") + ":" + BaseSerializer.SerializeRaw(publication.Ext) + ",");
             }
-            if ((publication.Data != null))
+            if (publication.Data != null)
             {
-                json.Append((BaseSerializer.SerializeString("data") + (":" + (BaseSerializer.SerializeRaw(publication.Data) + ","))));
+                json.Append(BaseSerializer.SerializeString("data") + ":" + BaseSerializer.SerializeRaw(publication.Data) + ",");
             }
         }
         public static BayeuxPublication DeserializePublication(string publicationJson) {
-            return BaseSerializer.DeserializeObjectJson<BayeuxPublication>(publicationJson, new DeserializePropertyCallback<BayeuxPublication>(DeserializePublicationProperty));
+            return BaseSerializer.DeserializeObjectJson<BayeuxPublication>(publicationJson, DeserializePublicationProperty);
         }
         internal static void DeserializePublicationProperty(BayeuxPublication publication, string name, string value) {
-            if ((BaseSerializer.DeserializeString(name) == "channel"))
+            if (BaseSerializer.DeserializeString(name) == "channel")
             {
                 publication.Channel = BaseSerializer.DeserializeString(value);
             }
             else
             {
-                if ((BaseSerializer.DeserializeString(name) == "data"))
+                if (BaseSerializer.DeserializeString(name) == "data")
                 {
                     publication.Data = BaseSerializer.DeserializeRaw(value);
                 }
                 else
                 {
-                    if ((BaseSerializer.DeserializeString(name) == "ext"))
+                    if (BaseSerializer.DeserializeString(name) == "ext")
                     {
                         publication.Ext = BaseSerializer.DeserializeRaw(value);
                     }
                     else
                     {
-                        if ((BaseSerializer.DeserializeString(name) == "successful"))
+                        if (BaseSerializer.DeserializeString(name) == "successful")
                         {
                             publication.Successful = BaseSerializer.DeserializeBoolean(value);
                         }
                         else
                         {
-                            if ((BaseSerializer.DeserializeString(name) == "error"))
+                            if (BaseSerializer.DeserializeString(name) == "error")
                             {
                                 publication.Error = BaseSerializer.DeserializeString(value);
                             }
                             else
                             {
-                                if ((BaseSerializer.DeserializeString(name) == "timestamp"))
+                                if (BaseSerializer.DeserializeString(name) == "timestamp")
                                 {
                                     publication.Timestamp = BaseSerializer.DeserializeString(value);
                                 }
                             } } } } }
         }
         public static string SerializePublicationArray(BayeuxPublication[] publications) {
-            return BaseSerializer.SerializeObjectArrayJson<BayeuxPublication>(publications, new SerializeObjectsCallback<BayeuxPublication>(SerializePublicationObjects));
+            return BaseSerializer.SerializeObjectArrayJson<BayeuxPublication>(publications, SerializePublicationObjects);
         }
         internal static void SerializePublicationObjects(BayeuxPublication[] publications, StringBuilder json) {
             foreach (BayeuxPublication publication in publications)
             {
-                json.Append((SerializePublication(publication) + ","));
+                json.Append(SerializePublication(publication) + ",");
             }
         }
         public static BayeuxPublication[] DeserializePublicationArray(string publicationsJson) {
-            List<BayeuxPublication> publications = BaseSerializer.DeserializeObjectArrayJson<BayeuxPublication>(publicationsJson, new DeserializeObjectCallback<BayeuxPublication>(DeserializePublicationObject));
-            if ((publications != null))
+            List<BayeuxPublication> publications = BaseSerializer.DeserializeObjectArrayJson<BayeuxPublication>(publicationsJson, DeserializePublicationObject);
+            if (publications != null)
             {
                 return publications.ToArray();
             }

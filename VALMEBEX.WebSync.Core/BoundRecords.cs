@@ -17,7 +17,7 @@ namespace VALMEBEX.WebSync.Core {
             return boundRecords;
         }
         public Record GetRecord(string key) {
-            if ((key == null))
+            if (key == null)
             {
                 throw new ArgumentNullException("key");
             }
@@ -28,11 +28,11 @@ namespace VALMEBEX.WebSync.Core {
             return null;
         }
         public void SetRecord(string key, Record record) {
-            if ((key == null))
+            if (key == null)
             {
                 throw new ArgumentNullException("key");
             }
-            if (((record == null) || record.ValueJson==null))
+            if (record == null || record.ValueJson == null)
             {
                 if (Hash.ContainsKey(key))
                 {
@@ -51,15 +51,15 @@ namespace VALMEBEX.WebSync.Core {
             return Hash.TryGetValue(key, out record);
         }
         public void Add(string key, Record record) {
-            if ((key == null))
+            if (key == null)
             {
                 throw new ArgumentNullException("key");
             }
-            if ((record == null))
+            if (record == null)
             {
                 throw new ArgumentNullException("record");
             }
-            if ((record.ValueJson == null))
+            if (record.ValueJson == null)
             {
                 throw new ArgumentException("The record must specify a value in JSON format.");
             }
@@ -76,7 +76,7 @@ namespace VALMEBEX.WebSync.Core {
             }
         }
         public bool Remove(string key) {
-            if ((key == null))
+            if (key == null)
             {
                 throw new ArgumentNullException("key");
             }
@@ -109,34 +109,33 @@ namespace VALMEBEX.WebSync.Core {
             {
                 throw new NotSupportedException();
             }
-            if ((0 < Hash.Count))
+            if (0 < Hash.Count)
             {
                 Hash.Clear();
                 IsDirty = true;
             }
         }
         public bool Contains(Record record) {
-            if ((record.Key == null))
+            if (record.Key == null)
             {
                 throw new ArgumentException("The record must specify a key.");
             }
-            return (Hash.ContainsKey(record.Key) && (Hash[record.Key] == record));
+            return Hash.ContainsKey(record.Key) && Hash[record.Key] == record;
         }
         public void CopyTo(Record[] array, int arrayIndex) {
-            if ((array == null))
+            if (array == null)
             {
                 throw new ArgumentNullException("array");
             }
-            if ((arrayIndex < 0))
+            if (arrayIndex < 0)
             {
                 throw new ArgumentOutOfRangeException("arrayIndex");
             }
-            if (((arrayIndex + Hash.Count) 
-                        > array.Length))
+            if (arrayIndex + Hash.Count > array.Length)
             {
                 throw new ArgumentException(
-                    "The number of records in the source BoundRecords is greater than the available space fr" +
-                    "om arrayIndex to the end of the destination array.");
+                    "The number of records in the source BoundRecords is greater than the available space " +
+                    "from arrayIndex to the end of the destination array.");
             }
             foreach (Record record in Hash.Values) {
                 Record copy = new Record();
