@@ -729,7 +729,7 @@ namespace VALMEBEX.WebSync.Core
 					switch (value)
 					{
 						case '\0':
-							escaped = "\\0";
+							escaped = "\\u0000";
 							break;
 						case '\b':
 							escaped = "\\b";
@@ -756,14 +756,14 @@ namespace VALMEBEX.WebSync.Core
 							escaped = "\\\\";
 							break;
 						default:
-							escaped = null;
+							escaped = value < 0x20 ? CharToUnicodeString(value) : null;
 							break;
 					}
 
 					if (escaped != null)
 					{
 						text = text.Substring(0, index) + escaped + text.Substring(index + 1);
-						index++;
+						index += escaped.Length - 1;
 					}
 				}
 			}

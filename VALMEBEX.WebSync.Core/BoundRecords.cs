@@ -152,7 +152,7 @@ namespace VALMEBEX.WebSync.Core {
         }
         public bool IsReadOnly {
             get {
-                return true;
+                return false;
             }
         }
         public bool Remove(Record record) {

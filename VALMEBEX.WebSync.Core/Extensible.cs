@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System;
 using System.ComponentModel;
+using System.Runtime.Serialization;
 
 namespace VALMEBEX.WebSync.Core
 {
@@ -65,6 +66,15 @@ namespace VALMEBEX.WebSync.Core
 
         [NonSerialized]
         private Dictionary<string, object> DynamicProperties = new Dictionary<string, object>();
+
+        /// <summary>
+        /// Recreates the dynamic properties, which are not serialized, as field initializers do not run on deserialization.
+        /// </summary>
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            DynamicProperties = new Dictionary<string, object>();
+        }
 
         /// <summary>
         /// Retrieves a dynamic property from the instance.

@@ -225,13 +225,13 @@ namespace VALMEBEX.WebSync.Core
 
             if (record1.ValueJson == null || record2.ValueJson == null)
             {
-                return record1.Key.Equals(record2.Key, StringComparison.Ordinal)
+                return String.Equals(record1.Key, record2.Key, StringComparison.Ordinal)
                     && record1.Private.Equals(record2.Private)
                     && record1.ValueJson == null && record2.ValueJson == null;
             }
             else
             {
-                return record1.Key.Equals(record2.Key, StringComparison.Ordinal)
+                return String.Equals(record1.Key, record2.Key, StringComparison.Ordinal)
                     && record1.Private.Equals(record2.Private)
                     && record1.ValueJson.Equals(record2.ValueJson, StringComparison.Ordinal);
             }

@@ -107,7 +107,7 @@ namespace VALMEBEX.WebSync.Core
 
         public bool IsReadOnly
         {
-            get { return true; }
+            get { return false; }
         }
 
         public bool Remove(string channel)
