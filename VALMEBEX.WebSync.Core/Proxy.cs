@@ -63,8 +63,9 @@ namespace VALMEBEX.WebSync.Core
                             args.DomainKey = request.QueryString[key];
                         }
                     }
-                    else
+                    else if (key != null)
                     {
+                        // an item without an equals sign has no key to forward it under
                         values[key] = request.QueryString[key];
                     }
                 }

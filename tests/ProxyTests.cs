@@ -71,7 +71,7 @@ public class EventsHandler : IHttpHandler
         public void InvokeForwardsTheClientsMessagesToTheServerAndBackThroughItsEvents()
         {
             int status;
-            string reply = Get("events.ashx", "key=k1&message=" + HttpUtility.UrlEncode("[{\"channel\":\"/meta/handshake\",\"id\":\"1\",\"version\":\"1.0\"}]"), out status);
+            string reply = Get("events.ashx", "key=k1&debug&message=" + HttpUtility.UrlEncode("[{\"channel\":\"/meta/handshake\",\"id\":\"1\",\"version\":\"1.0\"}]"), out status);
             Assert.Equal(200, status);
             Message handshake = Message.FromJsonMultiple(reply)[0];
             Assert.Equal("/meta/handshake", handshake.Channel);
