@@ -102,8 +102,16 @@ namespace LobbyCentral.Online.Desktop_Alert
                         OnSuccess = delegate (ConnectSuccessArgs success_args)
                         {
                             log.Info("Connected to websync server");
-                            LoadQueueCounts();
-                            UpdateNotifyIcon();
+                            //a failed count must not escape into the client's thread
+                            try
+                            {
+                                LoadQueueCounts();
+                                UpdateNotifyIcon();
+                            }
+                            catch (Exception ex)
+                            {
+                                log.Error(ex);
+                            }
 
                             syncClient.Subscribe(new SubscribeArgs
                             {

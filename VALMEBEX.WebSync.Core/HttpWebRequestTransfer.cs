@@ -258,7 +258,6 @@ namespace VALMEBEX.WebSync.Core
 					readStream.Close();
 				}
 				state.Args.StopWatchdog();
-                Finish(state.Args, new ReceiveContentArgs() { ReadContent = content });
 			}
 			catch (Exception ex)
 			{
@@ -273,7 +272,10 @@ namespace VALMEBEX.WebSync.Core
 					(ex as WebException)?.Response?.Close();
 					StartAsyncRequest(state);
 				}
+				return;
 			}
+			// outside the try, so that an exception in the caller's callback is not taken for a failed request
+			Finish(state.Args, new ReceiveContentArgs() { ReadContent = content });
 		}
 
 		private static void Finish(SendContentArgs sargs, ReceiveContentArgs rargs)
