@@ -679,8 +679,10 @@ namespace VALMEBEX.WebSync.Core {
               ReconnectOrder.Add(bindArgs);
             }
           }
-          foreach (Record record in records) {
-            BoundRecords[record.Key] = record;
+          lock (BindArgsCacheLock) {
+            foreach (Record record in records) {
+              BoundRecords[record.Key] = record;
+            }
           }
           RaiseBindSuccess(bindArgs, responseArgs);
           RaiseBindComplete(bindArgs, responseArgs);
@@ -750,13 +752,17 @@ namespace VALMEBEX.WebSync.Core {
                 cachedBindArgs.Records = cachedRecords.ToArray();
                 BindArgsCache.Remove(record.Key);
                 if (!BindArgsCache.ContainsValue(cachedBindArgs)) {
-                  ReconnectOrder.Remove(cachedBindArgs);
+                  lock (ReconnectOrderLock) {
+                    ReconnectOrder.Remove(cachedBindArgs);
+                  }
                 }
               }
             }
           }
-          foreach (Record record in records) {
-            BoundRecords.Remove(record.Key);
+          lock (BindArgsCacheLock) {
+            foreach (Record record in records) {
+              BoundRecords.Remove(record.Key);
+            }
           }
           RaiseUnbindSuccess(unbindArgs, responseArgs);
           RaiseUnbindComplete(unbindArgs, responseArgs);
@@ -874,7 +880,9 @@ namespace VALMEBEX.WebSync.Core {
                 cachedSubscribeArgs.Channels = cachedChannels.ToArray();
                 SubscribeArgsCache.Remove(channel);
                 if (!SubscribeArgsCache.ContainsValue(cachedSubscribeArgs)) {
-                  ReconnectOrder.Remove(cachedSubscribeArgs);
+                  lock (ReconnectOrderLock) {
+                    ReconnectOrder.Remove(cachedSubscribeArgs);
+                  }
                 }
               }
             }
@@ -1533,7 +1541,9 @@ namespace VALMEBEX.WebSync.Core {
     /// <param name="key">The key to search for.</param>
     /// <returns>The record for the key.</returns>
     public Record GetBoundRecord(string key) {
-      return BoundRecords == null ? null : BoundRecords.GetRecord(key);
+      lock (BindArgsCacheLock) {
+        return BoundRecords == null ? null : BoundRecords.GetRecord(key);
+      }
     }
 
     /// <summary>
