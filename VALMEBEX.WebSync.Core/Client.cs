@@ -180,6 +180,8 @@ namespace VALMEBEX.WebSync.Core {
 
     private bool InBatch;
 
+    private bool Disconnecting;
+
     #endregion
 
     #region Constructors
@@ -330,7 +332,8 @@ namespace VALMEBEX.WebSync.Core {
 
     private void StreamCallback(ClientResponseArgs responseArgs) {
       ConnectArgs connectArgs = (ConnectArgs)responseArgs.State;
-      if (State == ClientState.Disconnected) {
+      // the server may answer the pending poll before the disconnect's own reply is read
+      if (State == ClientState.Disconnected || Disconnecting) {
         return;
       }
       if (responseArgs.Exception != null) {
@@ -577,6 +580,7 @@ namespace VALMEBEX.WebSync.Core {
 
     private void PerformDisconnect(DisconnectArgs disconnectArgs) {
       if (RaiseBeforeEvent(OnBeforeDisconnect, new BeforeDisconnectArgs { MethodArgs = disconnectArgs })) {
+        Disconnecting = true;
         bool synchronous = CheckSynchronous(disconnectArgs.Synchronous);
         string proxyUrl = disconnectArgs.ProxyUrl ?? DisconnectProxyUrl;
 
@@ -598,11 +602,13 @@ namespace VALMEBEX.WebSync.Core {
       DisconnectArgs disconnectArgs = (DisconnectArgs)responseArgs.State;
       if (RaiseAfterEvent(OnAfterDisconnect, new AfterDisconnectArgs { MethodArgs = disconnectArgs }, responseArgs)) {
         if (responseArgs.Exception != null) {
+          Disconnecting = false;
           RaiseDisconnectFailure(disconnectArgs, responseArgs);
           RaiseDisconnectComplete(disconnectArgs, responseArgs);
         } else {
           lock (StateLock) {
             State = ClientState.Disconnected;
+            Disconnecting = false;
           }
           lock (BindArgsCacheLock) {
             BindArgsCache.Clear();

@@ -169,9 +169,19 @@ namespace LobbyCentral.Tests
             {
                 Client client = Connected(standIn);
                 bool disconnected = false;
-                client.Disconnect(new DisconnectArgs { OnSuccess = e => disconnected = true });
-                Assert.True(StandIn.WaitFor(() => disconnected));
-                Assert.Equal(ClientState.Disconnected, client.State);
+                // the disconnect's reply is read after the server has answered the pending poll
+                DoubleCallback<Client, AfterDisconnectArgs> slow = (c, e) => Thread.Sleep(500);
+                Client.OnAfterDisconnect += slow;
+                try
+                {
+                    client.Disconnect(new DisconnectArgs { OnSuccess = e => disconnected = true });
+                    Assert.True(StandIn.WaitFor(() => disconnected));
+                }
+                finally
+                {
+                    Client.OnAfterDisconnect -= slow;
+                }
+                Assert.False(StandIn.WaitFor(() => client.State != ClientState.Disconnected, 1000));
                 Assert.Contains("Unknown client", standIn.Server.WebSync.Handle("[{\"channel\":\"/meta/subscribe\",\"clientId\":\"" + client.ClientId + "\",\"id\":\"1\",\"subscription\":\"/x\"}]"));
             }
         }
