@@ -200,8 +200,9 @@ namespace LobbyCentral.Online.Desktop_Alert
         {
             try
             {
-                totalPending = 0;
-                foreach (String queueID in queueList)
+                //count into a local, as the client thread and the UI thread may both be counting
+                int pending = 0;
+                foreach (String queueID in queueList ?? new ArrayList())
                 {
                     string errorStatus = "";
                     string errorMessage = "";
@@ -233,9 +234,10 @@ namespace LobbyCentral.Online.Desktop_Alert
                             }
                         }
 
-                        totalPending += queueCount;
+                        pending += queueCount;
                     }
                 }
+                totalPending = pending;
 
                 if (this.InvokeRequired)
                 {
@@ -440,7 +442,7 @@ namespace LobbyCentral.Online.Desktop_Alert
                         }
 
 
-                        if ((item.Action.Equals("checkin")) && (!Properties.Settings.Default.showUserOnly || (Properties.Settings.Default.showUserOnly && item.AssignedUserID == Program.UserID)))
+                        if (queueList.Contains(item.QueueID.ToString()) && (item.Action.Equals("checkin")) && (!Properties.Settings.Default.showUserOnly || (Properties.Settings.Default.showUserOnly && item.AssignedUserID == Program.UserID)))
                         {
 
                             PopUpToast(item);

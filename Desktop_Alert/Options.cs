@@ -273,7 +273,8 @@ namespace LobbyCentral.Online.Desktop_Alert
                 success = Program.CheckCompanyID(companyID.Text, out errorValue, out errorMessage);
                 if (success)
                 {
-                    LoadLocations(companyID.Text, 0);
+                    //keep the stored location while the company ID is unchanged
+                    LoadLocations(companyID.Text, companyID.Text.Equals(CompanyID) ? LocationID : 0);
                 }
                 else
                 {

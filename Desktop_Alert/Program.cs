@@ -45,6 +45,17 @@ namespace LobbyCentral.Online.Desktop_Alert
                 string errorValue = "";
                 string errorMessage = "";
                 
+                //bring the settings of a previous version over before they are read
+                System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
+                System.Version ver = assembly.GetName().Version;
+
+                if (Properties.Settings.Default.ApplicationVersion != ver.ToString())
+                {
+                    Properties.Settings.Default.Upgrade();
+                    Properties.Settings.Default.ApplicationVersion = ver.ToString();
+                    Properties.Settings.Default.Save();
+                }
+
                 WebServer = Properties.Settings.Default.WebServer;
                 WebSyncServer = Properties.Settings.Default.WebSyncServer;
 
@@ -93,16 +104,6 @@ namespace LobbyCentral.Online.Desktop_Alert
                 {
                     System.Windows.Forms.Application.EnableVisualStyles();
                     System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
-
-                    System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
-                    System.Version ver = assembly.GetName().Version;
-
-                    if (Properties.Settings.Default.ApplicationVersion != ver.ToString())
-                    {
-                        Properties.Settings.Default.Upgrade();
-                        Properties.Settings.Default.ApplicationVersion = ver.ToString();
-                        Properties.Settings.Default.Save();
-                    }
 
                     bool ontop = Properties.Settings.Default.ontop;
                     bool show = Properties.Settings.Default.showSummaryOnStart;

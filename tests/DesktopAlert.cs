@@ -30,6 +30,7 @@ namespace LobbyCentral.Tests
             Settings["locationID"] = 0;
             Settings["showUserOnly"] = false;
             Settings["ontop"] = false;
+            Settings["ApplicationVersion"] = typeof(Notifier).Assembly.GetName().Version.ToString();
             Settings["WebServer"] = standIn.Url;
             Settings["WebSyncServer"] = standIn.Url;
             SetProgram("WebServer", standIn.Url);

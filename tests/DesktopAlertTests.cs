@@ -18,8 +18,12 @@ namespace LobbyCentral.Tests
             using (Dialogs dialogs = new Dialogs())
             {
                 Reset(standIn);
+                // settings saved by an earlier version are brought over before the username is read
+                Settings["ApplicationVersion"] = "0.9.0.0";
+                Settings.Save();
                 Main();
                 Assert.Equal(new[] { "Options" }, dialogs.Seen);
+                Assert.Equal(typeof(Notifier).Assembly.GetName().Version.ToString(), Settings["ApplicationVersion"]);
             }
         }
 
@@ -104,6 +108,14 @@ namespace LobbyCentral.Tests
                 Assert.Equal("acme", Settings["companyID"]);
                 Assert.Equal(2, Settings["locationID"]);
                 Assert.True(options.IsDisposed || !options.Visible);
+
+                // leaving the company ID unchanged keeps the stored location
+                using (Options again = new Options())
+                {
+                    again.Show();
+                    Click(again, "companyID_Leave");
+                    Assert.Equal("North Branch", ((ComboBox)Field(again, "location")).Text);
+                }
             }
         }
 
@@ -162,6 +174,8 @@ namespace LobbyCentral.Tests
                 {
                     notifier.Show();
                     Assert.Null(Field(notifier, "syncClient"));
+                    Click(notifier, "mnuRefresh_Click");
+                    Assert.Equal("No customers are waiting.", ((NotifyIcon)Field(notifier, "notifyIcon")).Text);
                 }
                 Assert.Equal(new[]
                 {
@@ -188,12 +202,11 @@ namespace LobbyCentral.Tests
                 Assert.True(Pump(() => counter.Text == "+3" && Toast(notifier, "taskbarNotifier") == "Dana Ross has checked in"));
                 Assert.True(((Form)Field(notifier, "taskbarNotifier")).Visible);
 
-                // a queue I don't watch: no recount; one assigned to another user: no toast
+                // a queue I don't watch: no recount and no toast; one assigned to another user: no toast
                 standIn.Lobby("action=checkin&queueID=20&name=Lee%20Park");
-                Assert.True(Pump(() => Toast(notifier, "taskbarNotifier") == "Lee Park has checked in"));
                 standIn.Lobby("action=checkin&queueID=10&name=Ola%20Berg&assignedUserID=8");
                 Assert.True(Pump(() => counter.Text == "+4"));
-                Assert.False(Pump(() => Toast(notifier, "taskbarNotifier") != "Lee Park has checked in", 1000));
+                Assert.False(Pump(() => Toast(notifier, "taskbarNotifier") != "Dana Ross has checked in", 1000));
                 Click(notifier, "mnuExit_Click");
             }
         }
