@@ -262,6 +262,11 @@ namespace VALMEBEX.WebSync.Core
 			catch (Exception ex)
 			{
 				state.Args.StopWatchdog();
+				if (ex is ThreadAbortException)
+				{
+					// the thread is ending (as at process exit): no failed request to retry or report
+					return;
+				}
 				if (state.Attempt == state.Args.Retries || state.Args.WatchdogTriggeredManually)
 				{
 					Finish(state.Args, new ReceiveContentArgs() { Exception = ex });
