@@ -728,9 +728,6 @@ namespace VALMEBEX.WebSync.Core
 
 					switch (value)
 					{
-						case '\0':
-							escaped = "\\u0000";
-							break;
 						case '\b':
 							escaped = "\\b";
 							break;
