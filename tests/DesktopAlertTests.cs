@@ -256,7 +256,7 @@ namespace LobbyCentral.Tests
                 string clientId = client.ClientId;
                 Click(notifier, "mnuExit_Click");
                 Assert.True(notifier.IsDisposed);
-                Assert.True(StandIn.WaitFor(() => client.State == ClientState.Disconnected));
+                Assert.True(Pump(() => client.State == ClientState.Disconnected));
                 Assert.Contains("Unknown client", standIn.Server.WebSync.Handle("[{\"channel\":\"/meta/connect\",\"clientId\":\"" + clientId + "\",\"id\":\"1\"}]"));
             }
         }
